@@ -151,7 +151,7 @@ namespace UnityEngine
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
-		internal override bool Dead { get { return destroyed || gameObject.destroyed; } }
+		internal override bool Dead { get { return destroyed || (gameObject is GameObject go && go.destroyed); } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
@@ -173,8 +173,7 @@ namespace UnityEngine
 			{
 				if (isEnabled == value) return;
 				isEnabled = value;
-				MonoBehaviour behaviour = this as MonoBehaviour;
-				if (behaviour != null && behaviour.awoken && gameObject.activeInHierarchy)
+				if (this is MonoBehaviour behaviour && behaviour.awoken && gameObject.activeInHierarchy)
 					Engine.Invoke(behaviour, value ? "OnEnable" : "OnDisable");
 			}
 		}
