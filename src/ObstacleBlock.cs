@@ -63,7 +63,6 @@ public class ObstacleBlock : MonoBehaviour {
 			// Clears the power-up left in any spawn point by the previous use of this block.
 			foreach(Transform child in spawn.transform)
 			{
-				child.parent.gameObject.SetActive(false);
 				child.gameObject.SetActive(false);
 				Destroy(child.gameObject);
 			}
