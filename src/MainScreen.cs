@@ -383,9 +383,9 @@ public class MainScreen : MonoBehaviour {
 		if(canShowFriendsScore && FBController.Instance().UserList.Count > 0) {
 			pausePanelFriendsScore.SetActive(true);
 		}
-		// && binds tighter than ||, so the button stays available mid-chain until MAX_HEADSTARTS
-		// even when a new headstart is otherwise not allowed.
-		pausePanelheadstartButton.SetActive(gameController.CanUseHeadstart() || isHeadstartStarted && headstartsInRow < MAX_HEADSTARTS);
+		// The button stays available mid-chain even when a new headstart is otherwise not allowed,
+		// and never past MAX_HEADSTARTS in a row.
+		pausePanelheadstartButton.SetActive((gameController.CanUseHeadstart() || isHeadstartStarted) && headstartsInRow < MAX_HEADSTARTS);
 		headstartProgress.gameObject.SetActive(isHeadstartStarted);
 
 		TweenScale tween = pausePanelpauseLabel.GetComponent<TweenScale>();
