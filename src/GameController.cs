@@ -319,7 +319,7 @@ public class GameController : MonoBehaviour
 
 	private void OnPlayerHitObstacle(bool isInvulnerable) 
 	{
-		FlurryController.Instance().LogPlayerDead(usedObstacleBlocksIndexes[usedObstacleBlocksIndexes.Count > 1 ? usedObstacleBlocksIndexes.Count - 1 : 0]);
+		FlurryController.Instance().LogPlayerDead(usedObstacleBlocksIndexes[usedObstacleBlocksIndexes.Count > 1 ? usedObstacleBlocksIndexes.Count - 2 : 0]);
 
 		if (isInvulnerable) {
 			// Banks the distance part of the score with the multiplier divided out, so the level

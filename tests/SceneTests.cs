@@ -59,6 +59,20 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void CrashLogsTheObstacleBlockThatWasHit()
+	{
+		Engine.LoadScene(Scene0.Build);
+		Run(0.1f);
+		GameObject.Find("Main Screen").SendMessage("OnStartGamePressed");
+		Run(8);
+
+		// The first ghost stands in the block at z 48; the next block is already placed ahead.
+		GameObject hit = Placed(Tags.obstaclesBlock).Single(b => b.transform.position.z == 48);
+		string id = NerdFlurry.Events.Last(e => e.Name == "PlayerDead").Parameters["Block id"];
+		Assert.Equal(hit.name, "Obstacle Block " + (int.Parse(id) + 1));
+	}
+
+	[Fact]
 	public void FixDropsTheCoinShadowsOntoTheGround()
 	{
 		Engine.LoadScene(Scene0.Build);
