@@ -56,7 +56,7 @@ public static class Scene0
 		light.Add(new TweenColor { from = new Color(1, 1, 1), to = new Color(0.2f, 0.2f, 0.5f), enabled = false });
 
 		GameObject controller = Obj("GameController", tag: "GameController");
-		controller.Add(new GameController { gameLight = light });
+		controller.Add(new GameController { gameLight = light, GameTimeScale = 0.9f });
 		controller.Add(new AnimationHash());
 		SoundController sound = controller.Add(new SoundController());
 		foreach (FieldInfo clip in typeof(SoundController).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(AudioClip)))
