@@ -43,12 +43,14 @@ public sealed class Game
 		return Output;
 	}
 
-	/// <summary>The last line of the output that starts with the prefix, without it; null if none.</summary>
-	public string Last(string prefix)
+	/// <summary>The lines of the output that start with the prefix, without it.</summary>
+	public string[] All(string prefix)
 	{
-		string line = Output.Split('\n').LastOrDefault(l => l.StartsWith(prefix));
-		return line == null ? null : line.Substring(prefix.Length).TrimEnd('\r');
+		return Output.Split('\n').Where(l => l.StartsWith(prefix)).Select(l => l.Substring(prefix.Length).TrimEnd('\r')).ToArray();
 	}
+
+	/// <summary>The last line of the output that starts with the prefix, without it; null if none.</summary>
+	public string Last(string prefix) { return All(prefix).LastOrDefault(); }
 
 	/// <summary>The account numbers of the last "show".</summary>
 	public int Account(string name)

@@ -25,11 +25,6 @@ public class RunTests
 		return Start + "swipe left;" + Wait(T(z + 19)) + "swipe right;" + Wait(T(z + 28) - T(z + 19));
 	}
 
-	static string[] All(Game game, string prefix)
-	{
-		return game.Output.Split('\n').Where(l => l.StartsWith(prefix)).Select(l => l.Substring(prefix.Length).TrimEnd('\r')).ToArray();
-	}
-
 	[Fact]
 	public void RunScoresDistanceTimesTheMissionStepFasterAndFasterAndNoticesANewBest()
 	{
@@ -37,13 +32,13 @@ public class RunTests
 
 		game.Play(Start + "swipe left;wait 3;show;wait 5;show;wait 22;show;wait 5;show");
 
-		string[] labels = All(game, "label Score Label: ");
+		string[] labels = game.All("label Score Label: ");
 		int[] scores = labels.Select(l => int.Parse(l.Split('x')[0])).ToArray();
 		Assert.All(labels, l => Assert.EndsWith("x3", l));
 		Assert.All(scores, s => Assert.Equal(0, s % 3));
 		Assert.InRange(scores[1] - scores[0], 3 * 44, 3 * 48);
 		Assert.True(scores[3] - scores[2] > scores[1] - scores[0] + 12);
-		Assert.Equal("New best score!", All(game, "label Notification Label: ").First());
+		Assert.Equal("New best score!", game.All("label Notification Label: ").First());
 		// Coins of the left lane, 6 a block: obstacle blocks stood ahead all the way.
 		Assert.Equal(36, game.Account("coins"));
 	}
@@ -122,7 +117,7 @@ public class RunTests
 
 		game.Play(Pick(block) + "swipe left;wait 1;show;" + Wait(seconds) + "show", seed);
 
-		Assert.Contains(timer, All(game, "open: ").First().Split(", "));
+		Assert.Contains(timer, game.All("open: ").First().Split(", "));
 		Assert.DoesNotContain(timer, game.Open);
 		Assert.DoesNotContain("Continue", game.Open);
 	}
@@ -148,7 +143,7 @@ public class RunTests
 		// Seed 32: the first block holds a dice; staying in the middle lane crashes into its ghost.
 		game.Play(Pick(1) + "wait 5;show;send Dice OnDiceRoll;wait 6;send Dice OnDiceRoll;wait 0.5;show", 32);
 
-		string[] first = All(game, "open: ").First().Split(", ");
+		string[] first = game.All("open: ").First().Split(", ");
 		Assert.Contains("Dice", first);
 		Assert.DoesNotContain("Game Over", first);
 		Assert.Contains("Game Over", game.Open);

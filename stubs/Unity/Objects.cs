@@ -95,15 +95,7 @@ namespace UnityEngine
 			return Engine.Subtree(this).Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 		}
 
-		public T AddComponent<T>() where T : Component, new()
-		{
-			T component = new T();
-			component.gameObject = this;
-			components.Add(component);
-			if (activeInHierarchy && !Engine.loading)
-				Engine.Wake(component as MonoBehaviour);
-			return component;
-		}
+		public T AddComponent<T>() where T : Component, new() { return Add(new T()); }
 
 		/// <summary>Adds a component that the host has set up, as a scene holds it.</summary>
 		public T Add<T>(T component) where T : Component
@@ -409,11 +401,12 @@ namespace UnityEngine
 			CallAll("Update");
 
 			foreach (MonoBehaviour b in Behaviours())
+			{
 				foreach (Coroutine c in b.coroutines.ToList())
 					if (c.Ready && b.gameObject.activeInHierarchy)
 						c.Step(b);
-			foreach (MonoBehaviour b in Behaviours())
 				b.coroutines.RemoveAll(c => c.done);
+			}
 
 			FlushDestroyed();
 			Input.keysUp.Clear();
