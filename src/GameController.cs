@@ -322,9 +322,9 @@ public class GameController : MonoBehaviour
 		FlurryController.Instance().LogPlayerDead(usedObstacleBlocksIndexes[usedObstacleBlocksIndexes.Count > 1 ? usedObstacleBlocksIndexes.Count - 2 : 0]);
 
 		if (isInvulnerable) {
-			// Banks the distance part of the score with the multiplier divided out, so the level
-			// rebuilt from z 0 carries on from the same total.
-			scoreBeforeContinue = Account.CurrentScore / Account.ScoreMultiplier;
+			// Banks the distance run so far, so the level rebuilt from z 0 carries on from the
+			// same total.
+			scoreBeforeContinue = prevScore;
 			RestartGame();
 		} else {
 			player.TurnOffBonuses ();
@@ -336,7 +336,7 @@ public class GameController : MonoBehaviour
 	private void ContinueScreenOnOkPressed()
 	{
 		ContinuesInRow++;
-		scoreBeforeContinue = Account.CurrentScore / Account.ScoreMultiplier;
+		scoreBeforeContinue = prevScore;
 		RestartGame ();
 		IsGameStarted = true;
 	}

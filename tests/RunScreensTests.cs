@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -108,6 +109,23 @@ public class RunScreensTests
 		Assert.NotEqual(Line(game, 1, "label Score"), Line(game, 2, "label Score"));
 		Assert.Equal("2", game.Label("Price Label"));
 		Assert.Equal(4, game.Account("hearts"));
+	}
+
+	[Fact]
+	public void AContinueAndAProtectedCrashKeepTheScoreMadeBeforeTheMultiplierRose()
+	{
+		// Mission 1 lacks only its score goal: it passes at 1000 in the run and the multiplier becomes 2.
+		Game game = new Game(new AccountStorableData { missionsTasksValues = new[] { 500, 0, 2 } });
+
+		game.Play(Start + "swipe left;wait 92;swipe right;wait 3;show;send Continue OkPressed;wait 0.5;show;"
+			+ "send \"Main Screen\" OnProtectionPressed;wait 4;show;wait 1;show;wait 1;show");
+
+		Assert.Contains("Continue", Line(game, 1, "open"));
+		Assert.Equal(2, game.All("[Flurry] PlayerDead").Length);
+		string[] labels = game.All("label Score Label: ");
+		int[] scores = labels.Select(l => int.Parse(l.Split('x')[0])).ToArray();
+		Assert.All(labels, l => Assert.EndsWith("x2", l));
+		Assert.Equal(scores.OrderBy(s => s), scores);
 	}
 
 	[Fact]
