@@ -154,9 +154,8 @@ public class Mission1 : Mission
     {
         if (!IsGoal1Completed())
         {
-            // Adds the value passed with OnCoinsChanged to the running total; goal 1 compares that
-            // sum with COINS.
-            Account.MissionsTasksValues[0] += coins;
+            // Follows the coin balance passed with OnCoinsChanged; goal 1 compares it with COINS.
+            Account.MissionsTasksValues[0] = coins;
             CheckIfCompleted();
         }
     }

@@ -29,6 +29,19 @@ public class ProgressTests
 	}
 
 	[Fact]
+	public void MissionOneTicksItsCoinGoalWhenTheBalanceReaches500()
+	{
+		Game game = new Game(new AccountStorableData { missionsTasksValues = new[] { 0, 1000, 2 } });
+
+		game.Play("send \"Main Screen\" OnStartGamePressed;swipe left;wait 30;pause;show");
+		Assert.Equal(1, game.Account("mission"));
+		Assert.Equal(game.Account("coins"), game.Save.missionsTasksValues[0]);
+		game.Play("wait 0.5;send GameController ShowCoinsRewardedVideo;show");
+
+		Assert.Equal(2, game.Account("mission"));
+	}
+
+	[Fact]
 	public void ANextDayLoginCompletesMissionThreeWhichPassesToTheNextWithProgressReset()
 	{
 		Game game = new Game(new AccountStorableData { missionStep = 3, missionsTasksValues = new[] { 1, 2000, 0 } }, Day(1));
@@ -183,7 +196,7 @@ public class ProgressTests
 		Assert.Contains("[Flurry] CharacterBought {Character=Cow}", game.Output);
 		Assert.Contains("[Flurry] GameStarted (timed) {Character=Cow}", game.Output);
 		Assert.Matches(@"\[Flurry\] PlayerDead \{Block id=\d\}", game.Output);
-		Assert.Contains("[Flurry] ContinueButtonPressed {Continue count in row=", game.Output);
+		Assert.Contains("[Flurry] ContinueButtonPressed {Continue count in row=1}", game.Output);
 		Assert.Contains("[Flurry] EndSession {Coins=" + game.Account("coins") + ", Protections used=1, Headstarts used=0, FB friends=0}\n[Flurry] Session ended", game.Output);
 		Assert.EndsWith("[Flurry] Session started\n", game.Output);
 	}
