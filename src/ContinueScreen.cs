@@ -69,11 +69,12 @@ public class ContinueScreen : MonoBehaviour {
 			
 			MainScreen.Instance().HideTopScreen();
 			
+			// Logged before OnOkPressed raises ContinuesInRow, so the count is the continue just bought.
+			FlurryController.Instance().LogReviveButtonPressed(gameController.ContinuesInRow);
+			
 			if(OnOkPressed != null){
 				OnOkPressed();
 			}
-			
-			FlurryController.Instance().LogReviveButtonPressed(gameController.ContinuesInRow);
 		} else {
 			Time.timeScale = 0.0f;
 			ShowBuyHeartsScreen();
