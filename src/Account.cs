@@ -382,10 +382,9 @@ public static class Account
 				BinaryFormatter bf = new BinaryFormatter ();
 				// The binder limits which types the file can create while it is being read.
 				bf.Binder = new SaveDataBinder ();
-				FileStream load = File.Open (Application.persistentDataPath + "/savegoat.ass", FileMode.Open);
-				
-				storableData = (AccountStorableData)bf.Deserialize (load);
-				load.Close ();
+				// Closed however the read ends, so a save that can't be read doesn't keep the file open.
+				using (FileStream load = File.Open (Application.persistentDataPath + "/savegoat.ass", FileMode.Open))
+					storableData = (AccountStorableData)bf.Deserialize (load);
 			}
 			else storableData = new AccountStorableData();
 		}

@@ -150,15 +150,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ASaveOfAnotherTypeGivesAFreshAccount()
+	public void ASaveOfAnotherTypeGivesAFreshAccountThatSavesAgain()
 	{
 		Game game = new Game();
 		using (FileStream file = File.Create(Path.Combine(game.Data, "savegoat.ass")))
 			new BinaryFormatter().Serialize(file, new Hashtable { { "coins", "9000" } });
 
-		game.Play("wait 0.5;show");
-
+		game.Play("wait 0.5;show;send GameController ShowCoinsRewardedVideo;pause");
 		Assert.Equal(0, game.Account("coins"));
 		Assert.Equal(5, game.Account("hearts"));
+		game.Play("wait 0.5;show");
+
+		Assert.Equal(5000, game.Account("coins"));
 	}
 }
