@@ -150,9 +150,10 @@ public static class Scene0
 		GameObject row = Obj(name, block, x: x, y: 1, z: z);
 		for (int i = 0; i < 6; i++)
 		{
-			GameObject coin = Obj("Coin", row, Tags.coin, z: 2 * i);
+			// The picked object holds the "Coin" model, whose "Quad" is the shadow FixCoinsShadow drops.
+			GameObject coin = Obj("Coin " + (i + 1), row, Tags.coin, z: 2 * i);
 			Box(coin, Vector3.zero, new Vector3(0.6f, 0.6f, 0.2f), true);
-			Obj("Quad", coin);
+			Obj("Quad", Obj("Coin", coin));
 		}
 		return row;
 	}

@@ -83,9 +83,10 @@ public class SceneTests
 
 		block.SendMessage("Fix");
 
-		Transform quad = block.transform.Find("Middle Coins/Coin/Quad");
-		Assert.Equal(0.001f, quad.position.y, 4);
-		Assert.Equal(1f, quad.parent.position.y, 4);
+		Transform[] quads = block.GetComponentsInChildren<Transform>().Where(t => t.name == "Quad").ToArray();
+		Assert.Equal(12, quads.Length);
+		Assert.All(quads, quad => Assert.Equal(0.001f, quad.position.y, 4));
+		Assert.All(quads, quad => Assert.Equal(1f, quad.parent.position.y, 4));
 	}
 
 	[Fact]
