@@ -88,6 +88,8 @@ public class GameController : MonoBehaviour
 	
 	private int dices = 0;
 	
+	private IEnumerator canUseHeadstartWatcher;
+	
 	private List<Bonus> bonusProbability = new List<Bonus>();
     
 	private GameObject[] blocksCity;
@@ -179,7 +181,11 @@ public class GameController : MonoBehaviour
 
 		Account.CurrentScore = 0;
 
-		StartCoroutine(UpdateCanUseHeadstart());
+		// A run that ended before the headstart border leaves its watcher running; it stops here.
+		if (canUseHeadstartWatcher != null)
+			StopCoroutine(canUseHeadstartWatcher);
+		canUseHeadstartWatcher = UpdateCanUseHeadstart();
+		StartCoroutine(canUseHeadstartWatcher);
 
 		if (!Account.IsTutorialShown)
 		{
@@ -392,6 +398,9 @@ public class GameController : MonoBehaviour
 		if(Account.CurrentScore > Account.HighScore) {
 			Account.HighScore = Account.CurrentScore;
 		}
+		
+		// Dice picked in a run that was quit give no dice screen after the next one.
+		dices = 0;
 		
 		Account.Save();
 		

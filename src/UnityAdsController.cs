@@ -121,15 +121,16 @@ public class UnityAdsController : MonoBehaviour
     private void ShowGameOverAd()
     {
         // Random.Range with ints excludes 100, so the roll is 0..99; a value of 100 always passes
-        // and 25 passes on 25 of 100 rolls.
+        // and 25 passes on 25 of 100 rolls. One roll serves both zones.
+        int roll = Random.Range(0, 100);
         if (Advertisement.isReady("defaultVideoAndPictureZone")
-            && adProbabilities[Mathf.Clamp(adsShown, 0, adProbabilities.Length - 1)] > Random.Range(0, 100))
+            && adProbabilities[Mathf.Clamp(adsShown, 0, adProbabilities.Length - 1)] > roll)
         {
             adsShown++;
             Advertisement.Show("defaultVideoAndPictureZone");
         }
         else if (Advertisement.isReady("pictureZone")
-            && adProbabilities[Mathf.Clamp(adsShown, 0, adProbabilities.Length - 1)] > Random.Range(0, 100))
+            && adProbabilities[Mathf.Clamp(adsShown, 0, adProbabilities.Length - 1)] > roll)
         {
             adsShown++;
             Advertisement.Show("pictureZone");

@@ -165,6 +165,19 @@ public class RunScreensTests
 		Assert.Contains("[Ads] Showing ad in zone defaultVideoAndPictureZone", game.Output);
 	}
 
+	[Fact]
+	public void TheSecondGameOverShowsAnAdOnOneRollOf60()
+	{
+		Game game = new Game(new AccountStorableData());
+
+		// Seed 3: the second game over rolls above 60.
+		string run = "send \"Main Screen\" OnStartGamePressed;wait 20;send \"Game Over\" OnClosePressed;wait 0.5;";
+		game.Play("wait 0.5;" + run + run, 3);
+
+		Assert.Equal(2, game.All("[Flurry] PlayerDead").Length);
+		Assert.Single(game.All("[Ads] Showing ad"));
+	}
+
 	[Theory]
 	[InlineData("80", " A good run!")]
 	[InlineData("150", " You can do better!")]

@@ -149,4 +149,15 @@ public class RunTests
 		Assert.Contains("Game Over", game.Open);
 		Assert.DoesNotContain("Dice", game.Open);
 	}
+
+	[Fact]
+	public void ADicePickedInAQuitRunGivesNoDiceScreenAfterTheNextRun()
+	{
+		Game game = new Game();
+
+		game.Play(Pick(1) + "send \"Main Screen\" OnClosePressed;wait 1;" + Start + "wait 15;show", 32);
+
+		Assert.DoesNotContain("Dice", game.Open);
+		Assert.Contains("Game Over", game.Open);
+	}
 }
