@@ -82,9 +82,9 @@ public class FBController : MonoBehaviour
     {
 		Debug.Log("FB Read score delegate: " + result.Text);
 
-        // An empty or unchanged response leaves UserList as it was. OnScoreRed still fires below
-        // either way.
-        IsScoreUpdated = result.Text != string.Empty && result.Text != scoreRespond;
+        // A failed, empty or unchanged response leaves UserList as it was. OnScoreRed still fires
+        // below either way.
+        IsScoreUpdated = result.Error == null && result.Text != string.Empty && result.Text != scoreRespond;
 	
         if (IsScoreUpdated)
         {

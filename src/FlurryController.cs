@@ -72,7 +72,8 @@ public class FlurryController : MonoBehaviour {
 			// session; LogEndSession also zeroes the counters.
 			Instance().LogEndSession();
 			Instance().EndSession();
-		} else {
+		} else if (mNerdFlurry != null) {
+			// Before the first Instance() there is no session to start; Init starts one then.
 			StartSession();
 		}
 	}

@@ -129,6 +129,9 @@ public class LeaderboardScreen : MonoBehaviour {
 	}
 
 	private void OnImageLoaded(string id, Texture texture) {
-		tableItems[id].GetComponent<LeaderboardItem>().SetPortrait(texture);
+		// A portrait that comes before its row waits in friendImages for the next table build.
+		if(tableItems.ContainsKey(id)) {
+			tableItems[id].GetComponent<LeaderboardItem>().SetPortrait(texture);
+		}
 	}
 }

@@ -118,6 +118,9 @@ public class MainScreen : MonoBehaviour {
 	private void OnDestroy() {
 		Account.OnHeadstartsChanged -= OnHeadstartsChanged;
 		Account.OnProtectionsChanged -= OnProtectionsChanged;
+		Account.OnCoinsChanged -= OnCoinsChanged;
+		Account.OnCurrentScoreChanged -= OnCurrentScoreChanged;
+		Account.OnHighScoreChanged -= OnCurrentScoreChanged;
 	}
 
 	private void OnCharPanelCentered() {

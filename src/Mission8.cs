@@ -26,8 +26,6 @@ public class Mission8 : Mission
         MissionGoals.Add(string.Format(I18n.GetString("missions.mission8.goal3"), SCORE_WITH_NO_COINS));
 
         Account.OnCurrentScoreChanged += OnCurrentScoreChanged;
-        // This handler is not removed in MissionPassed, so it keeps counting coins after the
-        // mission is passed.
         Account.OnCoinsChangedDelta += Account_OnCoinsChangedDelta;
         GameObject.FindWithTag(Tags.coinsTrigger).GetComponent<CoinsTrigger>().OnBonusPicked += OnBonusPicked;
         GameObject.FindWithTag(Tags.gameController).GetComponent<GameController>().OnGameOver += OnGameOver;
@@ -38,6 +36,7 @@ public class Mission8 : Mission
     public override void MissionPassed()
     {
         Account.OnCurrentScoreChanged -= OnCurrentScoreChanged;
+        Account.OnCoinsChangedDelta -= Account_OnCoinsChangedDelta;
         GameObject.FindWithTag(Tags.coinsTrigger).GetComponent<CoinsTrigger>().OnBonusPicked -= OnBonusPicked;
         GameObject.FindWithTag(Tags.gameController).GetComponent<GameController>().OnGameOver -= OnGameOver;
 

@@ -48,7 +48,7 @@ public class PlayerController : MonoBehaviour
 	// Energy protection
 	private float currentProtectionTime;
 
-	private Coroutine disablingProtection;
+	private IEnumerator disablingProtection;
 
 	// Magnet
 	private float magnetTime;
@@ -151,10 +151,11 @@ public class PlayerController : MonoBehaviour
 		IsInvulnerable = value;
 		invulHalo.SetActive(value);
 
-		// Clearing the handle lets UpdateProtection start a fresh blink coroutine after protection
-		// is renewed.
+		// Stopping the running blink and clearing its handle lets UpdateProtection start a fresh
+		// blink coroutine after protection is renewed.
+		if (disablingProtection != null)
+			StopCoroutine(disablingProtection);
 		disablingProtection = null;
-		StopCoroutine(DisableProtection());
 	}
 
 	void Update()
@@ -202,7 +203,8 @@ public class PlayerController : MonoBehaviour
 			// below zero.
 			if (currentProtectionTime <= 0 && disablingProtection == null)
 			{
-				disablingProtection = StartCoroutine(DisableProtection());
+				disablingProtection = DisableProtection();
+				StartCoroutine(disablingProtection);
 			}
 		}
 	}

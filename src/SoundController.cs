@@ -150,9 +150,9 @@ public class SoundController : MonoBehaviour
 	{
         if (Account.IsSfxEnabled) 
         {
-            // Plays at the world origin as a one-shot on a temporary object, so the sound is not
-            // placed in 3D.
-            AudioSource.PlayClipAtPoint(clip, Vector3.zero);
+            // Plays as a one-shot on a temporary object at the camera, where the listener is, so
+            // the sound keeps its volume however far the run has gone.
+            AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position);
         }
 	}
 
