@@ -95,6 +95,8 @@ public class SceneTests
 		Engine.LoadScene(Scene0.Build);
 		Run(0.1f);
 		GameObject oldMain = GameObject.Find("Main Screen");
+		UILabel oldCoins = oldMain.GetComponent<MainScreen>().coinsLabel;
+		string oldText = oldCoins.text;
 
 		Utils.ReloadLevel();
 
@@ -103,5 +105,10 @@ public class SceneTests
 		Assert.True(oldMain == null);
 		Assert.NotNull(GameObject.Find("Main Screen"));
 		Assert.Equal(0, GameObject.Find("LoadingScreen").GetComponent<UITexture>().alpha);
+		// Once the new main screen has started, the coins reach it only.
+		Run(0.02f);
+		Account.Coins += 7;
+		Assert.Equal(oldText, oldCoins.text);
+		Assert.Equal(Account.Coins.ToString(), GameObject.Find("Main Screen").GetComponent<MainScreen>().coinsLabel.text);
 	}
 }
