@@ -23,7 +23,7 @@ public class Mission10 : Mission
         // The PlayerController is cached so the magnet check and the unsubscribe both use the same
         // player.
         player = GameObject.FindWithTag(Tags.player).GetComponent<PlayerController>();
-        player.OnDodgePerdofmed += OnDodgePerdofmed;
+        player.OnDodgePerformed += OnDodgePerformed;
         GameObject.FindWithTag(Tags.coinsTrigger).GetComponent<CoinsTrigger>().OnBonusPicked += OnBonusPicked;
         Account.OnCoinsChangedDelta += OnCoinsChangedDelta;
 
@@ -32,7 +32,7 @@ public class Mission10 : Mission
 
     public override void MissionPassed()
     {
-        player.OnDodgePerdofmed -= OnDodgePerdofmed;
+        player.OnDodgePerformed -= OnDodgePerformed;
         GameObject.FindWithTag(Tags.coinsTrigger).GetComponent<CoinsTrigger>().OnBonusPicked -= OnBonusPicked;
         Account.OnCoinsChangedDelta -= OnCoinsChangedDelta;
 
@@ -54,7 +54,7 @@ public class Mission10 : Mission
 		return Account.MissionsTasksValues[2] >= COINS_WITH_MAGNET;
     }
 
-    void OnDodgePerdofmed()
+    void OnDodgePerformed()
     {
         if (IsGoal1Completed() == false)
         {

@@ -21,7 +21,7 @@ public class Mission9 : Mission
         player = GameObject.FindWithTag(Tags.player).GetComponent<PlayerController>();
         // Kept in a field so MissionPassed can unsubscribe from the same instance without looking
         // it up again.
-        player.OnJumpPerdofmed += OnJumpPerdofmed;
+        player.OnJumpPerformed += OnJumpPerformed;
         Account.OnCoinsChangedDelta += OnCoinsChangedDelta;
         DailyRewardScreen.OnLoginNextDays += OnLoginNextDays;
 
@@ -30,7 +30,7 @@ public class Mission9 : Mission
 
     public override void MissionPassed()
     {
-        player.OnJumpPerdofmed -= OnJumpPerdofmed;
+        player.OnJumpPerformed -= OnJumpPerformed;
         Account.OnCoinsChangedDelta -= OnCoinsChangedDelta;
         DailyRewardScreen.OnLoginNextDays -= OnLoginNextDays;
 
@@ -52,7 +52,7 @@ public class Mission9 : Mission
 		return Account.MissionsTasksValues[2] >= LOGIN;
     }
 
-    void OnJumpPerdofmed()
+    void OnJumpPerformed()
     {
         // Only jumps made from the middle lane count toward goal 1.
         if (IsGoal1Completed() == false && player.playerPosition == PlayerController.PlayerPosition.Middle)

@@ -201,7 +201,7 @@ public class Mission2 : Mission
         // Uses the delta event, unlike Mission1, so only coins gained are counted.
         Account.OnCoinsChangedDelta += OnCoinsChanged;
         GameObject.FindWithTag("CoinsTrigger").GetComponent<CoinsTrigger>().OnBonusPicked += OnBonusPicked;
-        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerdofmed += OnJumpPerdofmed;
+        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerformed += OnJumpPerformed;
         GameObject.FindWithTag("GameController").GetComponent<GameController>().OnGameOver += OnGameOver;
 
         base.OnMissionStarted();
@@ -211,7 +211,7 @@ public class Mission2 : Mission
     {
         Account.OnCoinsChangedDelta -= OnCoinsChanged;
         GameObject.FindWithTag("CoinsTrigger").GetComponent<CoinsTrigger>().OnBonusPicked -= OnBonusPicked;
-        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerdofmed -= OnJumpPerdofmed;
+        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerformed -= OnJumpPerformed;
         GameObject.FindWithTag("GameController").GetComponent<GameController>().OnGameOver -= OnGameOver;
 
         base.MissionPassed();
@@ -256,7 +256,7 @@ public class Mission2 : Mission
         }
     }
 
-    private void OnJumpPerdofmed()
+    private void OnJumpPerformed()
     {
         if (!IsGoal2Completed())
         {
@@ -371,7 +371,7 @@ public class Mission4 : Mission
         MissionGoals.Add(String.Format(I18n.GetString("missions.mission4.goal2"), POINTS));
         MissionGoals.Add(String.Format(I18n.GetString("missions.mission4.goal3"), COINS));
 
-        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnDodgePerdofmed += OnDodgePerdofmed;
+        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnDodgePerformed += OnDodgePerformed;
         Account.OnCurrentScoreChanged += OnCurrentScoreChanged;
         GameObject.FindWithTag("GameController").GetComponent<GameController>().OnGameOver += OnGameOver;
         Account.OnCoinsChangedDelta += OnCoinsChangedDelta;
@@ -381,7 +381,7 @@ public class Mission4 : Mission
 
     public override void MissionPassed()
     {
-        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnDodgePerdofmed -= OnDodgePerdofmed;
+        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnDodgePerformed -= OnDodgePerformed;
         Account.OnCurrentScoreChanged -= OnCurrentScoreChanged;
         GameObject.FindWithTag("GameController").GetComponent<GameController>().OnGameOver -= OnGameOver;
         Account.OnCoinsChangedDelta -= OnCoinsChangedDelta;
@@ -405,7 +405,7 @@ public class Mission4 : Mission
         return Account.MissionsTasksValues[2] >= COINS;
     }
 
-    private void OnDodgePerdofmed()
+    private void OnDodgePerformed()
     {
         if (!IsGoal1Completed())
         {
@@ -460,7 +460,7 @@ public class Mission5 : Mission
         MissionGoals.Add(String.Format(I18n.GetString("missions.mission5.goal2"), PROTECTIONS));
         MissionGoals.Add(String.Format(I18n.GetString("missions.mission5.goal3"), DIAMONDS));
 
-        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerdofmed += OnJumpPerdofmed;
+        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerformed += OnJumpPerformed;
         GameObject.FindWithTag("GameController").GetComponent<GameController>().OnGameOver += OnGameOver;
         GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnProtectionActivated += OnProtectionActivated;
         GameObject.FindWithTag("CoinsTrigger").GetComponent<CoinsTrigger>().OnBonusPicked += OnBonusPicked;
@@ -470,7 +470,7 @@ public class Mission5 : Mission
 
     public override void MissionPassed()
     {
-        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerdofmed -= OnJumpPerdofmed;
+        GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnJumpPerformed -= OnJumpPerformed;
         GameObject.FindWithTag("GameController").GetComponent<GameController>().OnGameOver -= OnGameOver;
         GameObject.FindWithTag("Player").GetComponent<PlayerController>().OnProtectionActivated -= OnProtectionActivated;
         GameObject.FindWithTag("CoinsTrigger").GetComponent<CoinsTrigger>().OnBonusPicked -= OnBonusPicked;
@@ -496,7 +496,7 @@ public class Mission5 : Mission
         return Account.MissionsTasksValues[2] >= 5;
     }
 
-    private void OnJumpPerdofmed()
+    private void OnJumpPerformed()
     {
         if (!IsGoal1Completed())
         {

@@ -69,9 +69,9 @@ public class PlayerController : MonoBehaviour
 
 	public event Action<bool> OnPlayerDead;
 
-	public event Action OnJumpPerdofmed;
+	public event Action OnJumpPerformed;
 
-	public event Action OnDodgePerdofmed;
+	public event Action OnDodgePerformed;
 
 	public event Action OnHeadstartFinished;
 
@@ -396,9 +396,9 @@ public class PlayerController : MonoBehaviour
 					{
 						// This relies on the enum order Left, Middle, Right.
 						playerPosition--;
-						if (OnDodgePerdofmed != null)
+						if (OnDodgePerformed != null)
 						{
-							OnDodgePerdofmed();						
+							OnDodgePerformed();						
 						}
 					}
 					else
@@ -414,9 +414,9 @@ public class PlayerController : MonoBehaviour
 					    !Physics.Raycast(cachedTransform.position + cachedTransform.forward * 2.1f + cachedTransform.up * 1f, cachedTransform.TransformDirection(Vector3.right), 2f))
 					{
 						playerPosition++;
-						if (OnDodgePerdofmed != null)
+						if (OnDodgePerformed != null)
 						{
-							OnDodgePerdofmed();
+							OnDodgePerformed();
 						}
 					}
 					else
@@ -440,9 +440,9 @@ public class PlayerController : MonoBehaviour
 						cachedRigidbody.useGravity = false;
 						StartCoroutine(Actions.AnimateOnce(playerAnimator, hash.Attack));
 						
-						if (OnJumpPerdofmed != null)
+						if (OnJumpPerformed != null)
 						{
-							OnJumpPerdofmed();
+							OnJumpPerformed();
 						}
 						
 						if (IsHighJumpEnabled())
