@@ -16,7 +16,7 @@ public class DailyRewardScreen : MonoBehaviour
 		EtceteraAndroid.cancelAllNotifications();
 		EtceteraAndroid.cancelNotification(notificationId);
 
-		int id = EtceteraAndroid.scheduleNotification(23 * 3600 + 55 * 60, I18n.GetString("notification.title"), I18n.GetString("notification.subtitle"), string.Empty, string.Empty, notificationId);
+		int id = EtceteraAndroid.scheduleNotification(Account.notificationDelay, I18n.GetString("notification.title"), I18n.GetString("notification.subtitle"), string.Empty, string.Empty, notificationId);
 		Debug.Log ("Set notification id= " + id);
 
     	// This is raised for any login on a later day. Only the very next day extends the streak

@@ -636,8 +636,8 @@ public class MainScreen : MonoBehaviour {
 			if(!timerProtection.activeSelf) {
 				timerProtection.SetActive(true);
 			}
-			// Protection uses a fixed 40-second duration: 10 seconds left gives 0.25.
-			timerProtectionTexture.fillAmount = value / 40f;
+			// Protection uses the fixed PROTECTION_TIME of 40 seconds: 10 seconds left gives 0.25.
+			timerProtectionTexture.fillAmount = value / Account.PROTECTION_TIME;
 		} else {
 			timerProtection.SetActive(false);
 		}

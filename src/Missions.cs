@@ -84,7 +84,7 @@ public abstract class Mission
         // and pays the 500 coins.
         if (Account.IsAllMissionsPassedAtLeastOnce)
         {
-            Account.Coins += 500;
+            Account.Coins += Account.MISSION_COIN_REWARD;
         }
 
         FlurryController.Instance().LogEndMission(GetType().Name);
@@ -145,8 +145,7 @@ public class Mission1 : Mission
 
     public override bool IsGoal3Completed()
     {
-        // Literal 2 equals BONUSES; change both together.
-        return Account.MissionsTasksValues[2] >= 2;
+        return Account.MissionsTasksValues[2] >= BONUSES;
     }
 
 
@@ -230,8 +229,7 @@ public class Mission2 : Mission
 
     public override bool IsGoal3Completed()
     {
-        // Literal 2 equals HIGH_JUMPS_PICKED; change both together.
-        return Account.MissionsTasksValues[2] >= 2;
+        return Account.MissionsTasksValues[2] >= HIGH_JUMPS_PICKED;
     }
 
 
@@ -486,14 +484,13 @@ public class Mission5 : Mission
 
     public override bool IsGoal2Completed()
     {
-        // Literal 1 equals PROTECTIONS.
-        return Account.MissionsTasksValues[1] >= 1;
+        return Account.MissionsTasksValues[1] >= PROTECTIONS;
     }
 
     public override bool IsGoal3Completed()
     {
-        // Literal 5 equals DIAMONDS, though goal 3 counts magnet bonuses picked.
-        return Account.MissionsTasksValues[2] >= 5;
+        // Goal 3 counts magnet bonuses picked.
+        return Account.MissionsTasksValues[2] >= DIAMONDS;
     }
 
     private void OnJumpPerformed()
@@ -568,20 +565,18 @@ public class Mission6 : Mission
 
     public override bool IsGoal1Completed()
     {
-        // Literal 1 equals HIGHSCORE: one high-score change is enough.
-        return Account.MissionsTasksValues[0] >= 1;
+        // One high-score change is enough.
+        return Account.MissionsTasksValues[0] >= HIGHSCORE;
     }
 
     public override bool IsGoal2Completed()
     {
-        // Literal 2 equals ROCKETS.
-        return Account.MissionsTasksValues[1] >= 2;
+        return Account.MissionsTasksValues[1] >= ROCKETS;
     }
 
     public override bool IsGoal3Completed()
     {
-        // Literal 1 equals HEADSTARTS.
-        return Account.MissionsTasksValues[2] >= 1;
+        return Account.MissionsTasksValues[2] >= HEADSTARTS;
     }
 
     private void OnHighScoreChanged(int obj)
@@ -661,14 +656,13 @@ public class Mission7 : Mission
 
     public override bool IsGoal2Completed()
     {
-        // Literal 1 equals FAILS: one qualifying game over completes goal 2.
-        return Account.MissionsTasksValues[1] >= 1;
+        // One qualifying game over completes goal 2.
+        return Account.MissionsTasksValues[1] >= FAILS;
     }
 
     public override bool IsGoal3Completed()
     {
-        // Literal 1 equals DICE.
-        return Account.MissionsTasksValues[2] >= 1;
+        return Account.MissionsTasksValues[2] >= DICE;
     }
 
 

@@ -12,7 +12,7 @@ public class MissionsScreen : MonoBehaviour
 		// The title shows a 500-coin reward once every mission has been passed; before that it
 		// shows the next multiplier. A multiplier of 2 displays 3.
 		screenTitle.text = Account.IsAllMissionsPassedAtLeastOnce
-			? string.Format(I18n.GetString("ui.coin_mission_reward"), 500)
+			? string.Format(I18n.GetString("ui.coin_mission_reward"), Account.MISSION_COIN_REWARD)
 			: string.Format(I18n.GetString("ui.multiplier_mission_reward"), Account.ScoreMultiplier + 1);
 		if(missionsController == null)
 			missionsController = GameObject.FindWithTag("GameController").GetComponent<MissionsController>();

@@ -131,9 +131,9 @@ public class PlayerController : MonoBehaviour
 	{
 		if (value)
 		{
-			// Protection lasts a fixed 40 seconds, while the other power-ups read their duration
-			// from Account.
-			currentProtectionTime = 40f;
+			// Protection lasts a fixed PROTECTION_TIME, while the other power-ups read their duration
+			// from Account's upgrade tables.
+			currentProtectionTime = Account.PROTECTION_TIME;
 			if (OnProtectionActivated != null)
 			{
 				OnProtectionActivated();
@@ -727,9 +727,9 @@ public class PlayerController : MonoBehaviour
 			EndJump();
 		}
 		
-		// A headstart adds 10 seconds on top of any rocket time left and flies higher, at 4.5
-		// times jumpHeight.
-		rocketTime += 10;
+		// A headstart adds HEADSTART_TIME seconds on top of any rocket time left and flies higher,
+		// at 4.5 times jumpHeight.
+		rocketTime += Account.HEADSTART_TIME;
 		
 		jumpHeight = gameController.jumpHeight * 4.5f;
 		cachedRigidbody.useGravity = false;
