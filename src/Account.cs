@@ -22,7 +22,7 @@ public static class Account
     /// <summary>
     /// Indexed by upgrade step; at step 5 the price is int.MaxValue, so no more can be bought.
     /// </summary>
-    public static readonly int[] pricesForUpgrades = { MISSION_COIN_REWARD, 1500, 5000, 10000, 30000, int.MaxValue };
+    public static readonly int[] pricesForUpgrades = { 500, 1500, 5000, 10000, 30000, int.MaxValue };
     public const int MAX_UPGRADE_STEP = 5;
     /// <summary>
     /// 86100 seconds is 300 seconds less than one day.
@@ -34,7 +34,7 @@ public static class Account
 	private static AccountStorableData storableData;
 	private static AccountStorablePrefs storablePrefs;
 
-    static readonly int[] magnetTimeTable = { HEADSTART_TIME, 12, 14, 16, 18, 20 };
+    static readonly int[] magnetTimeTable = { 10, 12, 14, 16, 18, 20 };
     static readonly float[] highJumpTable = { 10, 12, 14, 16, 18, 20 };
     static readonly float[] rocketTimeTable = { 10, 12, 14, 16, 18, 20 };
 
@@ -225,7 +225,7 @@ public static class Account
         }
     }
 
-    // Prefence settings
+    // Preference settings
 
 	public static bool IsLoggedFB
 	{
@@ -317,7 +317,7 @@ public static class Account
         get {
 			// Before all missions are passed, the multiplier equals the current mission step;
 			// after that it is fixed at 10.
-			return storableData.isAllMissionsPassedAtLeastOnce ? Account.HEADSTART_TIME : storableData.missionStep;
+			return storableData.isAllMissionsPassedAtLeastOnce ? 10 : storableData.missionStep;
         }
     }
 

@@ -11,8 +11,7 @@ public class PlayerController : MonoBehaviour
 	#region Variables
 
 	/// <summary>
-	/// Used both as the ground-probe ray length and as the halo blink interval in
-	/// DisableProtection.
+	/// The player's height above the ground, also the length of the ground-probe ray.
 	/// </summary>
 	private const float WALK_HEIGHT = 0.3f;
 
@@ -254,13 +253,13 @@ public class PlayerController : MonoBehaviour
 	private IEnumerator DisableProtection()
 	{
 		invulHalo.SetActive(false);
-		yield return new WaitForSeconds(WALK_HEIGHT);
+		yield return new WaitForSeconds(0.3f);
 		invulHalo.SetActive(true);
-		yield return new WaitForSeconds(WALK_HEIGHT);
+		yield return new WaitForSeconds(0.3f);
 		invulHalo.SetActive(false);
-		yield return new WaitForSeconds(WALK_HEIGHT);
+		yield return new WaitForSeconds(0.3f);
 		invulHalo.SetActive(true);
-		yield return new WaitForSeconds(WALK_HEIGHT);
+		yield return new WaitForSeconds(0.3f);
 
 		// Protection picked up during the blink raises the timer above zero again, so it stays on.
 		if (currentProtectionTime <= 0)
