@@ -96,7 +96,7 @@ public class GameController : MonoBehaviour
 	private GameObject[] blocksVillage;
 	private GameObject[] obstacleBlocks;
     
-	private List<GameObject> usedBlocksIndexes = new List<GameObject>();
+	private List<GameObject> usedBlocks = new List<GameObject>();
 	private List<int> usedObstacleBlocksIndexes = new List<int>();
     
 	private float playerJumpStartTime;
@@ -317,7 +317,7 @@ public class GameController : MonoBehaviour
 			block.transform.position = new Vector3(-500f, 0, 0);
 		}
 
-		usedBlocksIndexes.Clear();
+		usedBlocks.Clear();
 		usedObstacleBlocksIndexes.Clear();
 
 		PrepareGame();
@@ -442,17 +442,17 @@ public class GameController : MonoBehaviour
 		
 		// At most two blocks are held here when this runs, so each zone needs at least three
 		// blocks for the loop to end.
-		while (usedBlocksIndexes.Contains(currentZone[blockIndex])) {
+		while (usedBlocks.Contains(currentZone[blockIndex])) {
 			blockIndex = UnityEngine.Random.Range(0, currentZone.Length);
 		}
 
-		usedBlocksIndexes.Add(currentZone[blockIndex]);
+		usedBlocks.Add(currentZone[blockIndex]);
 
 		// Keeps the two newest blocks active and hides the oldest.
-		if(usedBlocksIndexes.Count >= 3)
+		if(usedBlocks.Count >= 3)
 		{
-			usedBlocksIndexes[0].SetActive(false);
-			usedBlocksIndexes.RemoveAt(0);
+			usedBlocks[0].SetActive(false);
+			usedBlocks.RemoveAt(0);
 		}
 
 		currentZone[blockIndex].SetActive(true);
@@ -522,7 +522,7 @@ public class GameController : MonoBehaviour
 	private void FillBonusProbability()
 	{
 		// each bonus is added to the list as many times as its weight
-		int[] KeysArr = 
+		int[] bonusWeights = 
 		{
 			2,  // headstart
 			2,  // heart
@@ -534,11 +534,11 @@ public class GameController : MonoBehaviour
 			200 // NOTHING
 		};
 		
-		// Bonus i gets KeysArr[i] entries, so the weights must follow the enum order. The total is
-		// 361: magnet 50/361, about 14%; NOTIHNG 200/361, about 55%.
-		for(int i = 0; i < KeysArr.Length; i++)
+		// Bonus i gets bonusWeights[i] entries, so the weights must follow the enum order. The total
+		// is 361: magnet 50/361, about 14%; NOTIHNG 200/361, about 55%.
+		for(int i = 0; i < bonusWeights.Length; i++)
 		{
-			for (int j = 0; j< KeysArr[i]; j++)
+			for (int j = 0; j< bonusWeights[i]; j++)
 			{
 				bonusProbability.Add((Bonus)i);
 			}

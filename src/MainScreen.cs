@@ -67,7 +67,7 @@ public class MainScreen : MonoBehaviour {
 	private bool isHeadstartStarted;							//	Is headstart started (for setting to pause panel)
 	private bool canShowFriendsScore;							//	Can show friends score
 	private int headstartsInRow;								//	How many headstarts (consistent)
-	private int userFBId;										//	Index of the tracked friend in the user list
+	private int userFBIndex;									//	Index of the tracked friend in the user list
 	private FBUserData userDataFB;								//	Tracked friend's data
 
 	/// <summary>
@@ -158,12 +158,12 @@ public class MainScreen : MonoBehaviour {
 		// shows 800. When passed, tracking moves one entry toward the start of UserList. Past
 		// index 0 the panel hides. userScore must be a numeric string.
 		if(pausePanelFriendsScore.activeInHierarchy && userDataFB != null) {
-			int f = int.Parse(userDataFB.userScore) - score;
-			if(f < 0) {
-				f = 0;
-				userFBId--;
-				if(userFBId >= 0) {
-					userDataFB = FBController.Instance().UserList[userFBId];
+			int pointsToBeat = int.Parse(userDataFB.userScore) - score;
+			if(pointsToBeat < 0) {
+				pointsToBeat = 0;
+				userFBIndex--;
+				if(userFBIndex >= 0) {
+					userDataFB = FBController.Instance().UserList[userFBIndex];
 					if(FBController.Instance().friendImages.ContainsKey(userDataFB.userId)) {
 						pausePanelFriendsScoreTexture.mainTexture = FBController.Instance().friendImages[userDataFB.userId];
 						TweenScale scale = pausePanelFriendsScore.GetComponent<TweenScale>();
@@ -174,7 +174,7 @@ public class MainScreen : MonoBehaviour {
 					ActivateFriendsScore(false);
 				}
 			}
-			pausePanelFriendsScoreLabel.text = f.ToString();
+			pausePanelFriendsScoreLabel.text = pointsToBeat.ToString();
 		}
 	}
 
@@ -262,8 +262,8 @@ public class MainScreen : MonoBehaviour {
 		if(canShowFriendsScore && FBController.Instance().UserList.Count > 0) {
 			// Tracking starts at the last entry of UserList and walks toward index 0 as friends
 			// are passed.
-			userFBId = FBController.Instance().UserList.Count - 1;
-			userDataFB = FBController.Instance().UserList[userFBId];
+			userFBIndex = FBController.Instance().UserList.Count - 1;
+			userDataFB = FBController.Instance().UserList[userFBIndex];
 			pausePanelFriendsScoreLabel.text = userDataFB.userScore;
 			if(FBController.Instance().friendImages.ContainsKey(userDataFB.userId)) {
 				pausePanelFriendsScoreTexture.mainTexture = FBController.Instance().friendImages[userDataFB.userId];
