@@ -73,9 +73,9 @@ public class DiceScreen : MonoBehaviour
 			
 			// The launch force is between 3000 and 5000, applied mostly upward with a random
 			// sideways direction.
-			float f = 1000 * UnityEngine.Random.Range(3f, 5f);
+			float force = 1000 * UnityEngine.Random.Range(3f, 5f);
 			
-    		dice.rigidbody.AddForce(new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(.8f, 1f), UnityEngine.Random.Range(-1f, 1f)) * f);
+    		dice.rigidbody.AddForce(new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(.8f, 1f), UnityEngine.Random.Range(-1f, 1f)) * force);
     		dice.rigidbody.AddTorque(Vector3.forward * 10000f);
 		} 
 		else if (isRollCompleted)

@@ -114,10 +114,7 @@ public class FBController : MonoBehaviour
                     {
                         // A failed parse leaves fbScore at 0, so the local high score is kept and
                         // is posted if above zero.
-                        if (int.TryParse(userData.userScore, out fbScore))
-                        {
-                            fbScore = int.Parse(userData.userScore);
-                        }
+                        int.TryParse(userData.userScore, out fbScore);
 
                         if (Account.HighScore < fbScore)
                         {

@@ -6,7 +6,7 @@ public class FixCoinsShadow : MonoBehaviour {
 		Transform[] allTransforms = gameObject.GetComponentsInChildren<Transform>();
 		foreach(Transform child in allTransforms)
 		{
-			Transform quad = child.transform.Find("Coin/Quad");
+			Transform quad = child.Find("Coin/Quad");
 			if(quad != null)
 			{
 				RaycastHit hit;

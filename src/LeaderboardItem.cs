@@ -14,22 +14,16 @@ public class LeaderboardItem : MonoBehaviour
 	{
 		// Hides the spinner once a portrait has arrived.
 		transform.Find ("LoadingSpin").gameObject.SetActive(false);
-		var findPortrait = transform.Find ("Portrait Texture");
-		var component = findPortrait.GetComponent<UITexture> ();
-		component.mainTexture = texture;
+		transform.Find ("Portrait Texture").GetComponent<UITexture> ().mainTexture = texture;
 	}
 
 	public void SetName(string name)
 	{
-		var findLabel = transform.Find ("Name Label");
-		var component = findLabel.GetComponent<UILabel> ();
-		component.text = name;
+		transform.Find ("Name Label").GetComponent<UILabel> ().text = name;
 	}
 
 	public void SetScore(string score)
 	{
-		var findLabel = transform.Find ("Score Label");
-		var component = findLabel.GetComponent<UILabel> ();
-		component.text = score;
+		transform.Find ("Score Label").GetComponent<UILabel> ().text = score;
 	}
 }

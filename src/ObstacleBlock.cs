@@ -40,8 +40,8 @@ public class ObstacleBlock : MonoBehaviour {
 		{
 			// Removes any TweenTransform left on a collected coin before it is shown again at its
 			// stored position.
-			Destroy(position.Key.transform.gameObject.GetComponent<TweenTransform>());
-			position.Key.transform.gameObject.SetActive(true);
+			Destroy(position.Key.GetComponent<TweenTransform>());
+			position.Key.SetActive(true);
 			position.Key.transform.localPosition = position.Value;
 		}
 		
@@ -71,7 +71,7 @@ public class ObstacleBlock : MonoBehaviour {
 		if(gameController.BonusToSpawn != null)
 		{
 			GameObject bonus = null;
-			switch ((GameController.Bonus) gameController.BonusToSpawn)
+			switch (gameController.BonusToSpawn)
 			{
 				case GameController.Bonus.Headstart:
 					bonus = Instantiate(Resources.Load("Bonuses/Lightning")) as GameObject;

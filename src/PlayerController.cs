@@ -355,7 +355,7 @@ public class PlayerController : MonoBehaviour
 		else
 		{
 			playerRotation.enabled = false;
-			playerRotation.gameObject.transform.rotation = Quaternion.Euler(Vector3.zero);
+			playerRotation.transform.rotation = Quaternion.Euler(Vector3.zero);
 		}
 
 		playerAnimator.SetBool(hash.Dead, value);
