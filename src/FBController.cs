@@ -22,9 +22,9 @@ public class FBController : MonoBehaviour
     public int fbFriendsCount = 0;
     
     private int fbScore = 0;
-    public event Action OnScoreRed;
+    public event Action OnScoreRead;
     public event Action<string, Texture> OnImageLoaded;
-    private string scoreRespond;
+    private string scoreResponse;
 
     public bool IsScoreUpdated { get; set; }
 	
@@ -82,15 +82,15 @@ public class FBController : MonoBehaviour
     {
 		Debug.Log("FB Read score delegate: " + result.Text);
 
-        // A failed, empty or unchanged response leaves UserList as it was. OnScoreRed still fires
+        // A failed, empty or unchanged response leaves UserList as it was. OnScoreRead still fires
         // below either way.
-        IsScoreUpdated = result.Error == null && result.Text != string.Empty && result.Text != scoreRespond;
+        IsScoreUpdated = result.Error == null && result.Text != string.Empty && result.Text != scoreResponse;
 	
         if (IsScoreUpdated)
         {
-            scoreRespond = result.Text;
+            scoreResponse = result.Text;
             UserList.Clear();
-            var friendsScores = Json.Deserialize(scoreRespond) as Dictionary<string, object>;
+            var friendsScores = Json.Deserialize(scoreResponse) as Dictionary<string, object>;
             List<object> scoresList = (List<object>)friendsScores["data"];
 		
 			Debug.Log("Friends list count " + scoresList.Count);
@@ -146,8 +146,8 @@ public class FBController : MonoBehaviour
             }
         }
 
-        if (OnScoreRed != null)
-            OnScoreRed();
+        if (OnScoreRead != null)
+            OnScoreRead();
     }
     
 	private void OnFbScorePost(FBResult result)

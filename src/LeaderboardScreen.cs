@@ -20,7 +20,7 @@ public class LeaderboardScreen : MonoBehaviour {
 
 	private void Awake() {
 		FBController.Instance().FbLoginDelegate += OnFbLogin;
-		FBController.Instance().OnScoreRed += OnFbScoreRead;
+		FBController.Instance().OnScoreRead += OnFbScoreRead;
 		FBController.Instance().OnImageLoaded += OnImageLoaded;
 		StartCoroutine(CheckIsInit());
 	}

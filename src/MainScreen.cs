@@ -105,7 +105,7 @@ public class MainScreen : MonoBehaviour {
 		Account.OnHighScoreChanged += OnCurrentScoreChanged;
 
 		FBController.Instance().OnImageLoaded += OnImageLoaded;
-		FBController.Instance().OnScoreRed +=OnScoreRed;
+		FBController.Instance().OnScoreRead +=OnScoreRead;
 
 		// Delayed half a second so the daily reward window opens after the menu has set up.
 		StartCoroutine(
@@ -671,7 +671,7 @@ public class MainScreen : MonoBehaviour {
 		}
 	}
 
-	private void OnScoreRed() {
+	private void OnScoreRead() {
 		// New friend scores only refresh the pause panel during a run.
 		if(canShowFriendsScore) {
 			ActivateFriendsScore(true);
